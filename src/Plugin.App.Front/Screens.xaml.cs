@@ -1,0 +1,10 @@
+namespace Plugin.App.Front
+{
+    public partial class Screens
+    {
+        public Screens()
+        {
+            InitializeComponent();
+        }
+    }
+}
