@@ -117,7 +117,7 @@ namespace Plugin.App.Wpf.ViewModel.Widget
             }
         }
 
-        private bool RemoveOrderStatus(System.Func<EntityOrderStatus, bool> filter)
+        private bool RemoveOrderStatus(Func<EntityOrderStatus, bool> filter)
         {
             if (EntityOrderStatusCollection.New.Any(filter))
             {
